@@ -23,14 +23,11 @@ namespace Rito.InventorySystem
     /// </summary>
     public class Inventory : MonoBehaviour
     {
-        [SerializeField] private int capacity = 12;
-        private (ItemData item, int amount)[] slots;
-
-        private (ItemData item, int amount)[] Slots => slots ??= new (ItemData, int)[capacity];
+        [SerializeField] private (ItemData item, int amount)[] slots = new (ItemData, int)[12];
 
         public int GetCapacity()
         {
-            return capacity;
+            return slots.Length;
         }
 
         /// <summary>
@@ -38,17 +35,17 @@ namespace Rito.InventorySystem
         /// </summary>
         public ItemData GetItemData(int index)
         {
-            return Slots[index].item;
+            return slots[index].item;
         }
 
         public int GetCurrentAmount(int index)
         {
-            return Slots[index].amount;
+            return slots[index].amount;
         }
 
         public void Remove(int index)
         {
-            Slots[index] = (null, 0);
+            slots[index] = (null, 0);
         }
 
         /// <summary>
@@ -57,19 +54,20 @@ namespace Rito.InventorySystem
         /// </summary>
         public int Add(ItemData itemData, int amount)
         {
+            if (itemData == null) return amount;
             int max = itemData is ResourceItemData resource ? resource.MaxAmount : 1;
-            for (int i = 0; i < capacity && amount > 0; i++)
+            for (int i = 0; i < slots.Length && amount > 0; i++)
             {
-                if (Slots[i].item != itemData) continue;
-                int moved = System.Math.Min(max - Slots[i].amount, amount);
-                Slots[i].amount += moved;
+                if (slots[i].item != itemData) continue;
+                int moved = System.Math.Min(max - slots[i].amount, amount);
+                slots[i].amount += moved;
                 amount -= moved;
             }
-            for (int i = 0; i < capacity && amount > 0 && itemData != null; i++)
+            for (int i = 0; i < slots.Length && amount > 0; i++)
             {
-                if (Slots[i].item != null) continue;
+                if (slots[i].item != null) continue;
                 int moved = System.Math.Min(max, amount);
-                Slots[i] = (itemData, moved);
+                slots[i] = (itemData, moved);
                 amount -= moved;
             }
             return amount;

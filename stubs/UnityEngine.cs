@@ -109,7 +109,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         private Transform parent;
         private readonly List<Transform> children = new List<Transform>();
