@@ -175,9 +175,8 @@ public class UpgradeRecipe : ScriptableObject
                             }
                             _inventory.Remove(slotNum);
                             _inventory.Add(remainCountItem, itemCount);
-                            // continue skips slotNum++, so later slots are read one position
-                            // behind.
-                            continue;
+                            // The requirement is met, so the scan for this item stops.
+                            break;
                         }
                     }
                 }
@@ -194,11 +193,10 @@ public class UpgradeRecipe : ScriptableObject
 
 
                     }
-                    // continue also skips the increment here, leaving slotNum unchanged from this
-                    // point on.
+                    // Once enough are removed, the scan for this item stops.
                     if (Count == 0)
                     {
-                        continue;
+                        break;
                     }
                 }
                 slotNum++;
