@@ -36,14 +36,13 @@ public static class Example
                     continue;
                 }
                 i += 2;
-                word += " " + numbers[0] + " " + numbers[1];
             }
 
-            Console.WriteLine("> " + word);
+            Console.WriteLine("> " + word + (word == "panel" || word == "upgrade" ? " " + numbers[0] + " " + numbers[1] : ""));
             float clickTime = Time.time;
             try
             {
-                if (!Click(scene, word.Split(' ')[0], numbers))
+                if (!Click(scene, word, numbers))
                 {
                     Console.WriteLine(Words);
                     continue;
