@@ -28,7 +28,8 @@ public static class Example
         {
             string word = words[i];
             int[] numbers = new int[2];
-            if (word == "panel" || word == "upgrade")
+            bool numbered = word == "panel" || word == "upgrade";
+            if (numbered)
             {
                 if (i + 2 >= words.Length || !int.TryParse(words[i + 1], out numbers[0]) || !int.TryParse(words[i + 2], out numbers[1]))
                 {
@@ -38,7 +39,7 @@ public static class Example
                 i += 2;
             }
 
-            Console.WriteLine("> " + word + (word == "panel" || word == "upgrade" ? " " + numbers[0] + " " + numbers[1] : ""));
+            Console.WriteLine("> " + word + (numbered ? " " + numbers[0] + " " + numbers[1] : ""));
             float clickTime = Time.time;
             try
             {

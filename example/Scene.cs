@@ -194,11 +194,11 @@ public class Scene
     }
 
     /// <summary>
-    /// The inventory's saved slots, as the loader sets them; the rest of the 12 slots are empty.
+    /// The inventory's saved slots, as the loader sets them; the rest of its slots are empty.
     /// </summary>
     public void LoadInventory(params (Rito.InventorySystem.ItemData item, int amount)[] saved)
     {
-        System.Array.Resize(ref saved, 12);
+        System.Array.Resize(ref saved, inventory.GetCapacity());
         Set(inventory, "slots", saved);
     }
 
