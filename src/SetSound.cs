@@ -69,7 +69,7 @@ public class SetSound : MonoBehaviour
     {
         EEggD.text = ""; // 텍스트를 비움
 
-        foreach (char letter in message.ToCharArray())
+        foreach (char letter in message)
         {
             EEggD.text += letter; // 한 글자씩 추가
             // At 0.02 s per character, a 15-character message takes 0.3 s.
@@ -82,13 +82,7 @@ public class SetSound : MonoBehaviour
 
     public void ShowEasterEggDialogue()
     {
-
-        string savedString = "";
-        savedString = "어이쿠! 손이 미끄러졌네.";
-
-
-        ShowDialogue(savedString);
-
+        ShowDialogue("어이쿠! 손이 미끄러졌네.");
     }
 
 }
