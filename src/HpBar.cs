@@ -49,7 +49,7 @@ public class HpBar : MonoBehaviour
 
         // A Max_HP of 0 would divide by zero here. For example, 30/120 gives 0.25, shown as "30  /
         // 120   (25.00%)".
-        hprate = (float)_ps.ReturnHP() / (float)_ps.ReturnMAX_HP() ;
+        hprate = (float)_ps.ReturnHP() / _ps.ReturnMAX_HP() ;
         hpStat.text = _ps.ReturnHP().ToString() + "  /  " + _ps.ReturnMAX_HP().ToString() + "   (" + (hprate * 100).ToString("F2") + "%)";
         // 체력 바에 현재 캐릭터의 체력 값 반영
         HPbar.value = hprate;
