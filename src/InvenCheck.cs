@@ -22,11 +22,11 @@ public class InvenCheck : MonoBehaviour
         }
     }
 
-    public void GetItemDataArray(int inven)
+    public void GetItemDataArray(int capacity)
     {
         itemList.Clear();
         itemCount.Clear();
-        for (int i = 0; i < inven; i++)
+        for (int i = 0; i < capacity; i++)
         {
             Rito.InventorySystem.ItemData itemData = inventory.GetItemData(i);
             if(itemData != null)
@@ -42,8 +42,8 @@ public class InvenCheck : MonoBehaviour
                     else
                     {
                         // Adds to the running total for the first occurrence of this item.
-                        int count = itemList.IndexOf(itemData);
-                        itemCount[count] += inventory.GetCurrentAmount(i);
+                        int index = itemList.IndexOf(itemData);
+                        itemCount[index] += inventory.GetCurrentAmount(i);
                         inventory.Remove(i);
                     }
                 }

@@ -16,13 +16,12 @@ public class ShowReinforcePanel : MonoBehaviour
 
 
     /// <summary>
-    /// The showRein argument is the step and recipeIndex is the recipe; MakePanel takes them in the
-    /// reverse order.
+    /// The step comes first here; MakePanel takes the recipe first.
     /// </summary>
-    public void ShowPanel(int showRein, int recipeIndex)
+    public void ShowPanel(int stepIndex, int recipeIndex)
     {
         rScrollPanel.SetActive(true);
-        MakePanel(recipeIndex, showRein, panels, rScrollPanel, parentTransform);
+        MakePanel(recipeIndex, stepIndex, panels, rScrollPanel, parentTransform);
         rScrollPanel.SetActive(false);
 
     }

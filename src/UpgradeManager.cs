@@ -73,12 +73,9 @@ public class UpgradeManager : MonoBehaviour
         return recipe.GetResultingItem(stepIndex);
     }
 
-    /// <summary>
-    /// The parameter indexes a recipe, not a step, despite its name.
-    /// </summary>
-    public int ReturnRecipeLength(int stepIndex)
+    public int ReturnRecipeLength(int recipeIndex)
     {
-        UpgradeRecipe recipe = upgradeRecipes[stepIndex];
+        UpgradeRecipe recipe = upgradeRecipes[recipeIndex];
         return recipe.GetStepLength();
     }
     private void CreateItem(Rito.InventorySystem.ItemData itemData)
