@@ -44,8 +44,8 @@ public class UpgradeRecipe : ScriptableObject
         for (int i = 0; i < step.RequiredItems.Length; i++)
         {
             int count = 0;
-            int num = 0;
-            // num must advance for every slot, empty ones included, so it stays aligned with
+            int slotNum = 0;
+            // slotNum must advance for every slot, empty ones included, so it stays aligned with
             // inventory slot numbers.
             foreach (Rito.InventorySystem.ItemData item in playerItems)
             {
@@ -57,7 +57,7 @@ public class UpgradeRecipe : ScriptableObject
                     if (item == step.RequiredItems[i])
                     {
 
-                        count += _inventory.GetCurrentAmount(num);
+                        count += _inventory.GetCurrentAmount(slotNum);
                     }
                 }
                 else
@@ -66,7 +66,7 @@ public class UpgradeRecipe : ScriptableObject
                 }
                 
                 
-                num++;
+                slotNum++;
             }
             itemCounts[i] = count;
             if (count < step.RequiredQuantities[i]) canUpgrade = false;
@@ -145,8 +145,8 @@ public class UpgradeRecipe : ScriptableObject
         for (int i = 0; i < step.RequiredItems.Length; i++)
         {
             int slotNum = 0;
-            int Count = step.RequiredQuantities[i];
-            int itemCount = 0;
+            int needed = step.RequiredQuantities[i];
+            int remainCount = 0;
             Rito.InventorySystem.ItemData remainCountItem = null;
             // 플레이어 아이템과 요구 아이템이 일치하는지 확인
             foreach (Rito.InventorySystem.ItemData item in playerItems)
@@ -156,10 +156,10 @@ public class UpgradeRecipe : ScriptableObject
                     if (item == step.RequiredItems[i])
                     {
                         // A stack smaller than what is still needed is emptied, and the amount it
-                        // held is subtracted from the remainder.
-                        if (_inventory.GetCurrentAmount(slotNum) < Count)
+                        // held is subtracted from needed.
+                        if (_inventory.GetCurrentAmount(slotNum) < needed)
                         {
-                            Count -= _inventory.GetCurrentAmount(slotNum);
+                            needed -= _inventory.GetCurrentAmount(slotNum);
                             _inventory.Remove(slotNum);
                             
                         }
@@ -168,13 +168,13 @@ public class UpgradeRecipe : ScriptableObject
                             // When the stack is larger, the extra is re-added after the slot is
                             // removed; when the amounts are equal, Add gets null and 0. For
                             // example, 7 owned and 5 needed gives back 2.
-                            if (_inventory.GetCurrentAmount(slotNum) > Count)
+                            if (_inventory.GetCurrentAmount(slotNum) > needed)
                             {
-                                itemCount = _inventory.GetCurrentAmount(slotNum) - Count;
+                                remainCount = _inventory.GetCurrentAmount(slotNum) - needed;
                                 remainCountItem = _inventory.GetItemData(slotNum);
                             }
                             _inventory.Remove(slotNum);
-                            _inventory.Add(remainCountItem, itemCount);
+                            _inventory.Add(remainCountItem, remainCount);
                             // The requirement is met, so the scan for this item stops.
                             break;
                         }
@@ -189,12 +189,12 @@ public class UpgradeRecipe : ScriptableObject
                         _inventory.Remove(slotNum);
 
                         // 필요한 아이템 수 감소
-                        Count--;
+                        needed--;
 
 
                     }
                     // Once enough are removed, the scan for this item stops.
-                    if (Count == 0)
+                    if (needed == 0)
                     {
                         break;
                     }
