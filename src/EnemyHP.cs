@@ -19,7 +19,6 @@ public class EnemyHP : HpBar
     public AudioClip hClip4; // 공격 소리 4
     public AudioClip hClip5; // 공격 소리 5
 
-    // EnemyHP 클래스
     public void AttackPlayer()
     {
         // 공격 애니메이션과 피격 이미지 출력 코루틴 시작

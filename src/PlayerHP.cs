@@ -22,7 +22,6 @@ public class PlayerHP : HpBar
 
     public AudioSource hitAudioSource;  // 새로운 AudioSource
 
-   // PlayerHP 클래스
     public void ShootArrow()
     {
         // Stops the hit-reaction sprite loop first so that it cannot overwrite the idle or attack
