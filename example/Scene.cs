@@ -133,7 +133,7 @@ public class Scene
         // weapon, helmet, armor, shoes; each step needs the result of the one before it
         string[] kinds = { "weapon", "helmet", "armor", "shoes" };
         string[] names = { "검", "투구", "갑옷", "신발" };
-        for (int r = 0; r < 4; r++)
+        for (int r = 0; r < kinds.Length; r++)
         {
             for (int s = 0; s < 3; s++)
             {

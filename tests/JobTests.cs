@@ -223,19 +223,19 @@ public class JobTests
         try
         {
             UpgradeManager manager = scene.upgradeManager;
-            manager.UpgradeItem(0, 0, scene.blackSmith.GetItemDataArray(12), scene.inventory);
+            manager.UpgradeItem(0, 0, scene.blackSmith.GetItemDataArray(scene.inventory.GetCapacity()), scene.inventory);
             Assert.True(manager.ReturnUpgrade());
             Assert.Equal("weapon1이(가) 생성되었습니다.", log.ToString().Trim());
             string upgraded = " [0] 가죽 x4 [2] 보석 x1 [3] 검 +1 x1 [4] 보석 x1 [5] 철광석 x8 [6] 검 +1 x1";
             Assert.Equal(upgraded, Example.Slots(scene.inventory));
 
-            manager.UpgradeItem(1, 1, scene.blackSmith.GetItemDataArray(12), scene.inventory);
+            manager.UpgradeItem(1, 1, scene.blackSmith.GetItemDataArray(scene.inventory.GetCapacity()), scene.inventory);
             Assert.False(manager.ReturnUpgrade());
             Assert.True(scene.popupText.popup.activeSelf);
             Assert.Equal("재료가 부족합니다.", scene.popupText.popupText.text);
             Assert.Equal(upgraded, Example.Slots(scene.inventory));
 
-            manager.UpgradeItem(9, 0, scene.blackSmith.GetItemDataArray(12), scene.inventory);
+            manager.UpgradeItem(9, 0, scene.blackSmith.GetItemDataArray(scene.inventory.GetCapacity()), scene.inventory);
             Assert.EndsWith("잘못된 레시피 인덱스입니다.", log.ToString().Trim());
             Assert.Equal(upgraded, Example.Slots(scene.inventory));
         }
@@ -251,7 +251,7 @@ public class JobTests
     {
         Scene scene = Start();
         scene.LoadInventory((scene.ore, 5), (scene.ore, 7), (scene.gem, 1), (scene.gem, 1), (scene.gem, 1), (scene.equipment[0, 1], 1));
-        scene.upgradeManager.UpgradeItem(0, 2, scene.blackSmith.GetItemDataArray(12), scene.inventory);
+        scene.upgradeManager.UpgradeItem(0, 2, scene.blackSmith.GetItemDataArray(scene.inventory.GetCapacity()), scene.inventory);
         Assert.Equal(" [0] 철광석 x4 [3] 보석 x1 [4] 보석 x1 [6] 검 +3 x1", Example.Slots(scene.inventory));
     }
 
@@ -260,8 +260,8 @@ public class JobTests
     {
         Scene scene = Start();
         UpgradeRecipe weapon = scene.recipes[0];
-        Assert.False(weapon.CheckRequirements(2, scene.blackSmith.GetItemDataArray(12), scene.inventory));
+        Assert.False(weapon.CheckRequirements(2, scene.blackSmith.GetItemDataArray(scene.inventory.GetCapacity()), scene.inventory));
         Assert.Equal(new[] { 0, 12, 2 }, new[] { weapon.GetItemCount(0), weapon.GetItemCount(1), weapon.GetItemCount(2) });
-        Assert.True(weapon.CheckRequirements(0, scene.blackSmith.GetItemDataArray(12), scene.inventory));
+        Assert.True(weapon.CheckRequirements(0, scene.blackSmith.GetItemDataArray(scene.inventory.GetCapacity()), scene.inventory));
     }
 }
